@@ -14,8 +14,8 @@ namespace Microsoft.AspNetCore.Components.WebView.Maui;
 
 public class LoopbackWebViewManager : WebViewManager
 {
-    // Put at the end of the host page's head, so that blazor.webview.js finds window.external as in a web
-    // view; what the page sends before the socket opens waits in a queue.
+    // Put at the end of the host page's head, so that blazor.webview.js finds window.external as in
+    // a web view; what the page sends before the socket opens waits in a queue.
     private const string BridgeScript = """
         <script>
             (() => {
