@@ -1,16 +1,16 @@
 namespace BrameFen;
 
-public partial class App : global::Microsoft.Maui.Controls.Application
+public partial class App : Application
 {
     public App()
     {
         InitializeComponent();
     }
-    protected override global::Microsoft.Maui.Controls.Window CreateWindow(global::Microsoft.Maui.IActivationState? activationState)
+    protected override Window CreateWindow(IActivationState? activationState)
     {
         // Each window gets a new page and web view; the minimum size keeps the setup screens
         // usable.
-        return new global::Microsoft.Maui.Controls.Window(new global::BrameFen.MainPage())
+        return new Window(new MainPage())
         {
             Title = "BrameFen",
             Width = 1280,

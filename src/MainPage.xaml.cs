@@ -1,6 +1,6 @@
 namespace BrameFen;
 
-public partial class MainPage : global::Microsoft.Maui.Controls.ContentPage
+public partial class MainPage : ContentPage
 {
     /// <summary>
     /// Hosts the web view whose root component selector must match an element in the host page.
