@@ -5,9 +5,9 @@ namespace BrameFen.Components.Layout;
 
 public class MainLayout : LayoutComponentBase
 {
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         // Renders only the page body, adding no surrounding markup.
-        __builder.AddContent(0, Body);
+        builder.AddContent(0, Body);
     }
 }

@@ -8,10 +8,10 @@ namespace BrameFen.Components.Pages;
 [Layout(typeof(MainLayout))]
 public class NotFound : ComponentBase
 {
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         // Sequence numbers must stay constant and ordered so the renderer can diff output.
-        __builder.AddMarkupContent(0, "<h3>Not Found</h3>\r\n");
-        __builder.AddMarkupContent(1, "<p>Sorry, the content you are looking for does not exist.</p>");
+        builder.AddMarkupContent(0, "<h3>Not Found</h3>\r\n");
+        builder.AddMarkupContent(1, "<p>Sorry, the content you are looking for does not exist.</p>");
     }
 }
