@@ -43,7 +43,7 @@ public class MelvotroCatalogApiService : IMelvotroCatalogApiService
     {
         get
         {
-            string os = CurrentPlatform switch
+            return CurrentPlatform switch
             {
                 "android" => $"Android {DeviceInfo.VersionString}",
                 "windows" => $"Windows {DeviceInfo.VersionString}",
@@ -51,7 +51,6 @@ public class MelvotroCatalogApiService : IMelvotroCatalogApiService
                 "macos" => $"macOS {DeviceInfo.VersionString}",
                 _ => DeviceInfo.Platform.ToString()
             };
-            return os;
         }
     }
 
